@@ -1,0 +1,8 @@
+namespace Agile.Framework.Utility
+{
+    public enum SearchOption
+    {
+        Equal,
+        Like
+    }
+}

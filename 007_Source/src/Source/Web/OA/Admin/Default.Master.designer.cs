@@ -1,0 +1,17 @@
+namespace Agile.OA.Web.Admin
+{
+    public partial class _Default
+    {
+        protected global::System.Web.UI.WebControls.Menu Menu;
+
+        protected global::System.Web.UI.WebControls.SiteMapDataSource MenuDataSource;
+
+        protected global::System.Web.UI.WebControls.SiteMapPath SiteMap;
+
+        protected global::System.Web.UI.WebControls.LoginView Login;
+
+        protected global::System.Web.UI.ScriptManager ScriptManager;
+
+        protected global::System.Web.UI.WebControls.ContentPlaceHolder Content;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Agile.OA.Web
+{
+    public partial class ViewDocument
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl Template;
+    }
+}
