@@ -135,7 +135,7 @@ namespace Agile.Framework.Utility
             }
         }
 
-        public static void BindToControls<E, K>(this Page page, E entity, string[] separator)
+        public static void BindToControls<E, K>(this Page page, E entity, string[] separator = null)
             where E : IEntity<K>
         {
             BindToControls<E, K>(entity, page.Controls, separator);

@@ -13,6 +13,7 @@ using Agile.OA.Workflow;
 using HtmlAgilityPack;
 using System.Xml;
 using WorkflowInstance = Agile.OA.Entity.WorkflowInstance;
+using WorkflowActivity = Agile.OA.Workflow.Activities.WorkflowActivity;
 
 namespace Agile.OA.Service
 {

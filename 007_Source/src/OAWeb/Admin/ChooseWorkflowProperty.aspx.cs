@@ -36,7 +36,7 @@ namespace Agile.OA.Web.Admin
                 {
                     foreach (string permission in permissions.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
                     {
-                        TreeNode node = PageUtility.FindNode(Permissions, permission, SearchOption.Value);
+                        TreeNode node = PageUtility.FindNode(Permissions, permission, SearchOption.Equal);
                         if (node != null)
                         {
                             node.Checked = true;

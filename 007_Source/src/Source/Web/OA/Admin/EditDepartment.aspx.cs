@@ -126,7 +126,7 @@ namespace Agile.OA.Web.Admin
             Departments.Nodes.Clear();
             Departments.Nodes.Add(this.ConvertToNode(ServiceContainer.GetService<IDepartmentService>().GetDepartment(), true));
 
-            TreeNode node = Departments.FindNode(id, SearchOption.Value);
+            TreeNode node = Departments.FindNode(id, SearchOption.Equal);
             if (node != null)
             {
                 RefreshDepartment(node.Value, "Agile.OA");
