@@ -1,0 +1,24 @@
+// 列表: 把勾选行 (class 为隐藏字段 ID 的复选框) 的 Id 以 "|" 连接放入该隐藏字段.
+function collect(field) {
+    var ids = [], boxes = document.querySelectorAll('input.' + field + ':checked');
+    for (var i = 0; i < boxes.length; i++) {
+        ids.push(boxes[i].value);
+    }
+    document.getElementById(field).value = ids.join('|');
+    return true;
+}
+
+// 打开选择对话框: 确定时所选 Id 放入本页的 field, 并按下 button.
+function choose(url, field, button) {
+    window.open(url + '?Field=' + field + '&Button=' + button, 'Choose', 'width=640,height=480');
+    return false;
+}
+
+// 选择对话框的确定.
+function chosen() {
+    var query = new URLSearchParams(location.search);
+    collect('Ids');
+    opener.document.getElementById(query.get('Field')).value = document.getElementById('Ids').value;
+    opener.document.getElementById(query.get('Button')).click();
+    window.close();
+}
