@@ -22,3 +22,13 @@ function chosen() {
     opener.document.getElementById(query.get('Button')).click();
     window.close();
 }
+
+// 树: 把勾选节点的值 (节点的提示即其 Id) 以 "|" 连接放入隐藏字段.
+function collectNodes(tree, field) {
+    var ids = [], boxes = document.querySelectorAll('#' + tree + ' input[type=checkbox]:checked');
+    for (var i = 0; i < boxes.length; i++) {
+        ids.push(boxes[i].title || boxes[i].parentNode.querySelector('a[title]').title);
+    }
+    document.getElementById(field).value = ids.join('|');
+    return true;
+}
