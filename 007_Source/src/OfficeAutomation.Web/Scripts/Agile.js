@@ -32,3 +32,32 @@ function collectNodes(tree, field) {
     document.getElementById(field).value = ids.join('|');
     return true;
 }
+
+// 公文: 先提交模板框架中的表单 (模板把字段值放入 Session), 再提交本页.
+function submitFrame(button) {
+    if (button.getAttribute('data-framed')) {
+        return true;
+    }
+    var frame = document.getElementById('Template');
+    frame.onload = function () {
+        button.setAttribute('data-framed', '1');
+        button.click();
+    };
+    frame.contentWindow.document.forms[0].submit();
+    return false;
+}
+
+// 任务属性对话框的确定: 勾选的权限 ("id,name,type") 与每个控件的 "name,type,attribute", 以 "|" 连接, 交给设计器.
+function chosenProperties() {
+    var permissions = [], controls = [];
+    var boxes = document.querySelectorAll('#Permissions input[type=checkbox]:checked');
+    for (var i = 0; i < boxes.length; i++) {
+        permissions.push(boxes[i].title);
+    }
+    var rows = document.querySelectorAll('tr.Control');
+    for (var j = 0; j < rows.length; j++) {
+        controls.push([rows[j].querySelector('span').textContent, rows[j].getAttribute('data-type'), rows[j].querySelector('select').value].join(','));
+    }
+    opener.setProperties(document.getElementById('Name').value, document.getElementById('Description').value, permissions.join('|'), controls.join('|'));
+    window.close();
+}
