@@ -30,6 +30,7 @@ namespace Agile.OA.Web.Admin
                                                                     ServiceContainer.GetService<IDepartmentService>().GetDepartment(),
                                                                     true));
                 Permissions.Nodes.Add(department);
+                PageUtility.NodeAdded -= PageUtility_NodeAdded;
 
                 string permissions = Request.QueryString["Permissions"];
                 if (!String.IsNullOrEmpty(permissions))
