@@ -51,7 +51,7 @@ namespace Agile.OA.Tests
             foreach (HtmlNode input in Page.DocumentNode.SelectNodes("//input[@name]"))
             {
                 string type = input.GetAttributeValue("type", "text");
-                if (type == "hidden" || type == "text" || type == "password" || (type == "checkbox" && input.Attributes["checked"] != null))
+                if (type == "hidden" || type == "text" || type == "password" || ((type == "checkbox" || type == "radio") && input.Attributes["checked"] != null))
                 {
                     form[input.GetAttributeValue("name", "")] = WebUtility.HtmlDecode(input.GetAttributeValue("value", type == "checkbox" ? "on" : ""));
                 }
@@ -86,6 +86,15 @@ namespace Agile.OA.Tests
         {
             HtmlNode node = Page.DocumentNode.SelectSingleNode(string.Format("//*[@id='{0}']", id));
             return node != null && node.Attributes["name"] != null ? node.GetAttributeValue("name", "") : "ctl00$Content$" + id;
+        }
+
+        /// <summary>
+        /// Calls a page method as the ScriptManager's proxy does.
+        /// </summary>
+        public string Call(string path, string json)
+        {
+            var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
+            return client.PostAsync(new Uri(new Uri(Site), path), content).Result.Content.ReadAsStringAsync().Result;
         }
 
         public Browser SignIn(string nickname, string password)
