@@ -77,7 +77,13 @@ namespace Spring.Data.NHibernate.Generic
 
         public object SaveOrUpdateCopy(object entity)
         {
-            return Execute(session => session.Merge(entity));
+            return Execute(session =>
+            {
+                object copy = session.Merge(entity);
+                // The caller's object gets the id, a new one included, as the pages read it after saving.
+                SessionFactory.GetClassMetadata(NHibernateUtil.GetClass(copy)).SetIdentifier(entity, session.GetIdentifier(copy));
+                return copy;
+            });
         }
 
         public void PrepareQuery(IQuery query)

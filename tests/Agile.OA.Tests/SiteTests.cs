@@ -38,6 +38,8 @@ namespace Agile.OA.Tests
             var node = browser.Page.DocumentNode.SelectSingleNode(string.Format("//a[text()='{0}']", name));
             string id = node.GetAttributeValue("title", "");
             Assert.NotEqual("", id);
+            Assert.Equal(id, browser.Page.GetElementbyId("Id").GetAttributeValue("value", ""));
+            Assert.Equal("1", browser.Page.GetElementbyId("Level").InnerText);
 
             browser.Post("Delete", "Ids", id + "|Agile.OA");
             Assert.DoesNotContain(name, browser.Html);
