@@ -30,6 +30,16 @@ namespace Agile.OA.Tests
         }
 
         [Fact]
+        public void AdministrationIsRefusedToUsersOutsideTheAdministratorRole()
+        {
+            string nickname = Services.Unique("u");
+            NewUser(Admin(), nickname);
+            Browser user = new Browser().SignIn(nickname, "pw");
+            Assert.Contains("待办公文", user.Get("ListWaitingDocument.aspx").Html);
+            Assert.Contains("rejected", Assert.Throws<System.InvalidOperationException>(() => user.Get("Admin/ListUser.aspx")).Message);
+        }
+
+        [Fact]
         public void DepartmentIsAddedUnderTheSelectedOneAndDeleted()
         {
             Browser browser = Admin().Get("Admin/EditDepartment.aspx");

@@ -74,3 +74,6 @@ create table WorkflowActivity (
 
 insert into Department (Id, Name, Description, Level, Sequence) values ('Agile.OA', 'Agile OA', '根部门', 0, 0);
 insert into Users (Id, Nickname, Password, Name, Sequence, DepartmentId) values ('admin', 'admin', 'admin', '管理员', 0, 'Agile.OA');
+-- 系统管理 (Admin/) 只对管理员角色开放.
+insert into Role (Id, Name, Description) values ('Administrator', '系统管理员', '可以使用系统管理');
+insert into UserRole (UserId, RoleId) values ('admin', 'Administrator');
