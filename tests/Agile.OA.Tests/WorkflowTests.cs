@@ -77,6 +77,18 @@ namespace Agile.OA.Tests
         }
 
         [Fact]
+        public void DefinitionTextsKeepTheirMarkupCharacters()
+        {
+            string id = Services.Unique("w");
+            string diagram = Diagram().Replace(">Draft<", ">Boss's \"Draft\" &amp; more<").Replace("title=\"起草\"", "title=\"R&amp;D &quot;起草&quot;\"");
+            workflows.SaveWorkflowDefinition(new WorkflowInstance { Id = id, Name = "Leave & <Overtime>", Description = "Say \"yes\"", Template = "Document.aspx" }, diagram);
+            WorkflowInstance definition = workflows.GetWorkflowDefinition(id);
+            Assert.Equal("Leave & <Overtime>", definition.Name);
+            Assert.Equal("Say \"yes\"", definition.Description);
+            Assert.Contains(workflows.GetWorkflowInitialTasks(drafter.Id), t => t.Instance.Id == id + ".xoml" && t.Name == "Boss's \"Draft\" & more" && t.Description == "R&D \"起草\"");
+        }
+
+        [Fact]
         public void TemplatesListTheirControls()
         {
             Assert.Contains("Document.aspx", workflows.GetWorkflowTemplates());
@@ -120,6 +132,8 @@ namespace Agile.OA.Tests
 
             Assert.True(workflows.FinishWorkflow(instanceId, null, drafter.Id, "Approve"));
             Assert.DoesNotContain(workflows.GetWorkflowWaitingTasks(drafter.Id), t => t.Instance.Id == instanceId.ToString());
+            Assert.False(workflows.FinishWorkflow(instanceId, null, outsider.Id, "Done"));
+            Assert.Equal("Running", workflows.GetWorkflowInstance(instanceId).Status);
             Assert.DoesNotContain(workflows.GetWorkflowWaitingTasks(outsider.Id), t => t.Instance.Id == instanceId.ToString());
             WorkflowTask approval = workflows.GetWorkflowWaitingTasks(approver.Id).Single(t => t.Instance.Id == instanceId.ToString());
             Assert.Equal("Approve", approval.Name);
@@ -139,6 +153,16 @@ namespace Agile.OA.Tests
             Assert.Equal("Agreed", instance.Tasks[1].Controls.Single(c => c.Name == "Opinion").Text);
             Assert.DoesNotContain(workflows.GetWorkflowWaitingTasks(approver.Id), t => t.Instance.Id == instanceId.ToString());
             Assert.DoesNotContain(workflows.GetWorkflowRunningInstances(), i => i.Id == instanceId.ToString());
+        }
+
+        [Fact]
+        public void TaskWithoutPermissionsWaitsForNobody()
+        {
+            string id = Services.Unique("w");
+            workflows.SaveWorkflowDefinition(new WorkflowInstance { Id = id, Name = id, Template = "Document.aspx" }, Diagram().Replace(string.Format(" permissions=\"{0},Approvers,Department\"", approvers), ""));
+            Guid instanceId = workflows.StartWorkflow(id + ".xoml", drafter.Id);
+            Assert.True(workflows.FinishWorkflow(instanceId, null, drafter.Id, "Approve"));
+            Assert.DoesNotContain(workflows.GetWorkflowWaitingTasks(approver.Id), t => t.Instance.Id == instanceId.ToString());
         }
 
         [Fact]

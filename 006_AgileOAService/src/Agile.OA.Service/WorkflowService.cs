@@ -12,6 +12,7 @@ using Agile.OA.Workflow.Activities;
 using Agile.OA.Workflow;
 using HtmlAgilityPack;
 using System.Xml;
+using System.Security;
 using WorkflowInstance = Agile.OA.Entity.WorkflowInstance;
 using WorkflowActivity = Agile.OA.Workflow.Activities.WorkflowActivity;
 
@@ -128,6 +129,10 @@ namespace Agile.OA.Service
                                     }
                                 }
                             }
+                        }
+                        else
+                        {
+                            return false;
                         }
 
                         TaskActivity nextTaskActivity = workflowActivity.GetActivityByName(nextTaskName) as TaskActivity;
@@ -247,7 +252,7 @@ namespace Agile.OA.Service
         {
             IList<WorkflowControl> controls = new List<WorkflowControl>();
 
-            string fileName = Path.Combine(DefinitionDirectory, template);
+            string fileName = Path.Combine(DefinitionDirectory, Path.GetFileName(template));
             if (File.Exists(fileName))
             {
                 HtmlDocument document = new HtmlDocument();
@@ -279,7 +284,7 @@ namespace Agile.OA.Service
         {
             WorkflowInstance result = null;
 
-            string fileName = Path.Combine(DefinitionDirectory, string.Format("{0}.xoml", id));
+            string fileName = Path.Combine(DefinitionDirectory, Path.GetFileName(string.Format("{0}.xoml", id)));
             if (File.Exists(fileName))
             {
                 XmlDocument document = new XmlDocument();
@@ -313,7 +318,7 @@ namespace Agile.OA.Service
         {
             IList<WorkflowInstance> instances = new List<WorkflowInstance>();
 
-            string[] fileNames = Directory.GetFiles(DefinitionDirectory, "*.xoml", SearchOption.AllDirectories);
+            string[] fileNames = Directory.GetFiles(DefinitionDirectory, "*.xoml", SearchOption.TopDirectoryOnly);
             foreach (string fileName in fileNames)
             {
                 WorkflowInstance result = GetWorkflowDefinition(Path.GetFileNameWithoutExtension(fileName));
@@ -348,7 +353,7 @@ namespace Agile.OA.Service
                 XmlElement rootNode = document.SelectSingleNode("a:WorkflowActivity[@x:Name and @InitialStateName and @CompletedStateName and @Template]", manager) as XmlElement;
                 if (rootNode != null)
                 {
-                    XmlElement taskNode = rootNode.SelectSingleNode(string.Format("a:TaskActivity[@x:Name='{0}']", rootNode.GetAttribute("InitialStateName")), manager) as XmlElement;
+                    XmlElement taskNode = rootNode.SelectNodes("a:TaskActivity", manager).Cast<XmlElement>().FirstOrDefault(n => n.GetAttribute("x:Name") == rootNode.GetAttribute("InitialStateName"));
                     if (taskNode != null)
                     {
                         List<WorkflowPermission> permissions = new List<WorkflowPermission>();
@@ -403,7 +408,7 @@ namespace Agile.OA.Service
         {
             string layout = "";
 
-            string fileName = Path.Combine(DefinitionDirectory, string.Format("{0}.layout", id));
+            string fileName = Path.Combine(DefinitionDirectory, Path.GetFileName(string.Format("{0}.layout", id)));
             if (File.Exists(fileName))
             {
                 layout = File.ReadAllText(fileName, Encoding.UTF8);
@@ -540,14 +545,14 @@ namespace Agile.OA.Service
             foreach (var item in ids)
             {
                 //删除工作流程定义
-                string fileName = Path.Combine(DefinitionDirectory, string.Format("{0}.xoml", item));
+                string fileName = Path.Combine(DefinitionDirectory, Path.GetFileName(string.Format("{0}.xoml", item)));
                 if (File.Exists(fileName))
                 {
                     File.Delete(fileName);
                 }
 
                 //删除工作流程布局
-                string fileName1 = Path.Combine(DefinitionDirectory, string.Format("{0}.layout", item));
+                string fileName1 = Path.Combine(DefinitionDirectory, Path.GetFileName(string.Format("{0}.layout", item)));
                 if (File.Exists(fileName1))
                 {
                     File.Delete(fileName1);
@@ -648,14 +653,14 @@ namespace Agile.OA.Service
                 if ((initialNode != null) && (completedNode != null))
                 {
                     builder.AppendLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
-                    builder.AppendFormat("<a:WorkflowActivity x:Name=\"{0}\" Description=\"{1}\" DynamicUpdateCondition=\"{{x:Null}}\" InitialStateName=\"{2}\" CompletedStateName=\"{3}\" Template=\"{4}\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/workflow\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" xmlns:e=\"clr-namespace:Agile.OA.Entity;Assembly=Agile.OA.Entity, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null\" xmlns:w=\"clr-namespace:Agile.OA.Workflow;Assembly=Agile.OA.Workflow, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null\" xmlns:a=\"clr-namespace:Agile.OA.Workflow.Activities;Assembly=Agile.OA.Workflow, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null\">", instance.Name, instance.Description, initialNode.InnerText, completedNode.InnerText, instance.Template);
+                    builder.AppendFormat("<a:WorkflowActivity x:Name=\"{0}\" Description=\"{1}\" DynamicUpdateCondition=\"{{x:Null}}\" InitialStateName=\"{2}\" CompletedStateName=\"{3}\" Template=\"{4}\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/workflow\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" xmlns:e=\"clr-namespace:Agile.OA.Entity;Assembly=Agile.OA.Entity, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null\" xmlns:w=\"clr-namespace:Agile.OA.Workflow;Assembly=Agile.OA.Workflow, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null\" xmlns:a=\"clr-namespace:Agile.OA.Workflow.Activities;Assembly=Agile.OA.Workflow, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null\">", SecurityElement.Escape(instance.Name), SecurityElement.Escape(instance.Description), ToAttribute(initialNode.InnerText), ToAttribute(completedNode.InnerText), SecurityElement.Escape(instance.Template));
                     builder.AppendLine();
 
                     //内容
                     int count = 1;
                     foreach (var node in taskNodes)
                     {
-                        builder.AppendFormat("\t<a:TaskActivity x:Name=\"{0}\" Description=\"{1}\">", node.InnerText, node.GetAttributeValue("title", ""));
+                        builder.AppendFormat("\t<a:TaskActivity x:Name=\"{0}\" Description=\"{1}\">", ToAttribute(node.InnerText), ToAttribute(node.GetAttributeValue("title", "")));
                         builder.AppendLine();
 
                         //控件权限
@@ -669,7 +674,7 @@ namespace Agile.OA.Service
                                 string[] target = itemControl.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                                 if (target.Length == 3)
                                 {
-                                    builder.AppendFormat("\t\t\t\t<e:WorkflowControl Id=\"{{x:Null}}\" Name=\"{0}\" Type=\"{1}\" Description=\"{{x:Null}}\" Text=\"{{x:Null}}\" Attribute=\"{2}\" Task=\"{{x:Null}}\" />", target[0], target[1], target[2]);
+                                    builder.AppendFormat("\t\t\t\t<e:WorkflowControl Id=\"{{x:Null}}\" Name=\"{0}\" Type=\"{1}\" Description=\"{{x:Null}}\" Text=\"{{x:Null}}\" Attribute=\"{2}\" Task=\"{{x:Null}}\" />", ToAttribute(target[0]), ToAttribute(target[1]), ToAttribute(target[2]));
                                     builder.AppendLine();
                                 }
                             }
@@ -688,7 +693,7 @@ namespace Agile.OA.Service
                                 string[] target = itemPermission.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                                 if (target.Length == 3)
                                 {
-                                    builder.AppendFormat("\t\t\t\t<e:WorkflowPermission Id=\"{0}\" Name=\"{1}\" Type=\"{2}\" />", target[0], target[1], target[2]);
+                                    builder.AppendFormat("\t\t\t\t<e:WorkflowPermission Id=\"{0}\" Name=\"{1}\" Type=\"{2}\" />", ToAttribute(target[0]), ToAttribute(target[1]), ToAttribute(target[2]));
                                     builder.AppendLine();
                                 }
                             }
@@ -709,7 +714,7 @@ namespace Agile.OA.Service
                                     builder.AppendLine();
                                     builder.AppendFormat("\t\t\t<a:ManualActivity Roles=\"{{x:Null}}\" x:Name=\"manualActivity{0}\" EventName=\"Waiting{0}\" InterfaceType=\"{{x:Type w:IManualService}}\" />", count);
                                     builder.AppendLine();
-                                    builder.AppendFormat("\t\t\t<SetStateActivity x:Name=\"setStateActivity{0}\" TargetStateName=\"{1}\" />", count, toNode.InnerText);
+                                    builder.AppendFormat("\t\t\t<SetStateActivity x:Name=\"setStateActivity{0}\" TargetStateName=\"{1}\" />", count, ToAttribute(toNode.InnerText));
                                     builder.AppendLine();
                                     builder.AppendLine("\t\t</EventDrivenActivity>");
 
@@ -725,10 +730,10 @@ namespace Agile.OA.Service
                     builder.Append("</a:WorkflowActivity>");
 
                     //保存工作流程定义
-                    File.WriteAllText(Path.Combine(DefinitionDirectory, string.Format("{0}.xoml", instance.Id)), builder.ToString(), Encoding.UTF8);
+                    File.WriteAllText(Path.Combine(DefinitionDirectory, Path.GetFileName(string.Format("{0}.xoml", instance.Id))), builder.ToString(), Encoding.UTF8);
 
                     //保存流程布局
-                    File.WriteAllText(Path.Combine(DefinitionDirectory, string.Format("{0}.layout", instance.Id)), diagram.Replace(" ui-draggable", ""), Encoding.UTF8);
+                    File.WriteAllText(Path.Combine(DefinitionDirectory, Path.GetFileName(string.Format("{0}.layout", instance.Id))), diagram.Replace(" ui-draggable", ""), Encoding.UTF8);
                 }
             }
         }
@@ -740,10 +745,10 @@ namespace Agile.OA.Service
         {
             Guid instanceId = Guid.Empty;
 
-            string fileName = Path.Combine(DefinitionDirectory, workflowName);
+            string fileName = Path.Combine(DefinitionDirectory, Path.GetFileName(workflowName));
             if (File.Exists(fileName))
             {
-                XmlReader reader = XmlReader.Create(fileName);
+                XmlReader reader = XmlReader.Create(new StringReader(File.ReadAllText(fileName)));
                 System.Workflow.Runtime.WorkflowInstance workflow = runtime.CreateWorkflow(reader);
                 workflow.Start();
                 ManualWorkflowSchedulerService schedulerService = runtime.GetService<ManualWorkflowSchedulerService>();
@@ -854,6 +859,14 @@ namespace Agile.OA.Service
 
                 workflow.Terminate("");
             }
+        }
+
+        /// <summary>
+        /// <para>描述：把结构图中的文本 (可含 HTML 实体) 转为工作流程定义中的属性值。</para>
+        /// </summary>
+        private static string ToAttribute(string text)
+        {
+            return SecurityElement.Escape(HtmlEntity.DeEntitize(text));
         }
         #endregion
     }

@@ -111,6 +111,10 @@ namespace Agile.OA.Service
         public bool HasPermission(IList<WorkflowPermission> permissions, string userId)
         {
             bool hasPermission = false;
+            if (permissions == null)
+            {
+                return hasPermission;
+            }
             hasPermission = permissions.Where(p => p.Type == "User" && p.Id == userId).Count() > 0;
             if (!hasPermission)
             {

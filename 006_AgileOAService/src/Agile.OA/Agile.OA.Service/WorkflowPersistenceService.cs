@@ -33,7 +33,7 @@ namespace Agile.OA.Service
 
         protected override Activity LoadCompletedContextActivity(Guid scopeId, Activity outerActivity)
         {
-            Activity activity = new Activity();
+            Activity activity = null;
             WorkflowActivity activityInfo = ActivityService.GetWorkflowActivity(scopeId.ToString());
             if (activityInfo != null
                 && activityInfo.Content != null)
