@@ -78,6 +78,23 @@ namespace Agile.OA.Tests
             Assert.DoesNotContain(">9</a>", html);
         }
 
+        [Fact]
+        public void TwoPagersOnAPageEachPostTheirOwnDropdown()
+        {
+            Page page = new Page();
+            foreach (string id in new[] { "RolePager", "WorkflowRolePager" })
+            {
+                Pager pager = new Pager { ID = id, PageSize = 10 };
+                pager.Count = 25;
+                page.Controls.Add(pager);
+            }
+            StringWriter writer = new StringWriter();
+            page.RenderControl(new HtmlTextWriter(writer));
+            string html = writer.ToString();
+            Assert.Contains("<select id=\"RolePager_Pages\" onchange=\"__doPostBack('RolePager', document.getElementById('RolePager_Pages').value);\">", html);
+            Assert.Contains("<select id=\"WorkflowRolePager_Pages\" onchange=\"__doPostBack('WorkflowRolePager', document.getElementById('WorkflowRolePager_Pages').value);\">", html);
+        }
+
         private static Page DepartmentPage()
         {
             Page page = new Page();

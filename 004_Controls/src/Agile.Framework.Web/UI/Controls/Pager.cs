@@ -158,6 +158,7 @@ namespace Agile.Framework.Web.UI.Controls
             set
             {
                 this.ViewState["PageSize"] = value;
+                this.ViewState["PageCount"] = (int)Math.Ceiling((double)((double)this.Count / ((double)this.PageSize)));
             }
         }
 
@@ -271,7 +272,7 @@ namespace Agile.Framework.Web.UI.Controls
                     builder.AppendFormat("<td><a href=\"{0}\">{1}</a></td>", this.Page.ClientScript.GetPostBackClientHyperlink(this, (this.CurrentPageIndex + 1).ToString()), this.NextPageText);
                     builder.AppendFormat("<td><a href=\"{0}\">{1}</a></td>", this.Page.ClientScript.GetPostBackClientHyperlink(this, this.PageCount.ToString()), this.LastPageText);
                 }
-                builder.AppendFormat("<td><select id=\"Pages\" onchange=\"__doPostBack('{0}', document.getElementById('Pages').value);\">", this.UniqueID);
+                builder.AppendFormat("<td><select id=\"{1}\" onchange=\"__doPostBack('{0}', document.getElementById('{1}').value);\">", this.UniqueID, this.ClientID + "_Pages");
                 for (i = 1; i <= this.PageCount; i++)
                 {
                     if (i == this.CurrentPageIndex)
