@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Agile.Framework.Utility;
@@ -93,6 +94,19 @@ namespace Agile.OA.Tests
             string html = writer.ToString();
             Assert.Contains("<select id=\"RolePager_Pages\" onchange=\"__doPostBack('RolePager', document.getElementById('RolePager_Pages').value);\">", html);
             Assert.Contains("<select id=\"WorkflowRolePager_Pages\" onchange=\"__doPostBack('WorkflowRolePager', document.getElementById('WorkflowRolePager_Pages').value);\">", html);
+        }
+
+        [Fact]
+        public void TreeNodesReachOnlyTheHandlersOfTheirOwnRequest()
+        {
+            int calls = 0;
+            PageUtility.NodeAddedEventHandler handler = (sender, e) => calls++;
+            Thread other = new Thread(() => PageUtility.NodeAdded += handler);
+            other.Start();
+            other.Join();
+            TreeNode node = new Page().ConvertToNode(new Department { Id = "D1", Name = "Sales" }, true);
+            Assert.Equal("D1", node.Value);
+            Assert.Equal(0, calls);
         }
 
         private static Page DepartmentPage()

@@ -11,6 +11,7 @@ namespace Agile.Framework.Utility
     {
         #region Static Events
 
+        [field: ThreadStatic]
         public static event NodeAddedEventHandler NodeAdded;
 
         #endregion
