@@ -28,7 +28,8 @@ namespace Agile.OA.Web
         /// <remarks>因为ASP.Net表单载入时自动恢复保持的动态HTML空间，所以不需要再为它们赋值。</remarks>
         protected void Page_Load(object sender, EventArgs e)
         {
-            Guid instanceId = string.IsNullOrEmpty(Request.QueryString["InstanceId"]) ? Guid.Empty : new Guid(Request.QueryString["InstanceId"]);
+            Guid instanceId;
+            Guid.TryParse(Request.QueryString["InstanceId"], out instanceId);
             if (!IsPostBack)
             {
                 if (instanceId != Guid.Empty)

@@ -15,9 +15,8 @@ namespace Agile.OA.Web
         {
             if (!IsPostBack)
             {
-                Guid instanceId = new Guid(string.IsNullOrEmpty(Request.QueryString["InstanceId"])
-                                               ? Guid.Empty.ToString()
-                                               : Request.QueryString["InstanceId"]);
+                Guid instanceId;
+                Guid.TryParse(Request.QueryString["InstanceId"], out instanceId);
                 IWorkflowService workflowService = ServiceContainer.GetService<IWorkflowService>();
                 var workflowInstance = workflowService.GetWorkflowInstance(instanceId);
                 if (workflowInstance != null)

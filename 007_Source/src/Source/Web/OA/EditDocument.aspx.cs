@@ -24,7 +24,8 @@ namespace Agile.OA.Web
             if (!IsPostBack)
             {
 
-                Guid instanceId = new Guid(string.IsNullOrEmpty(Request.QueryString["InstanceId"]) ? Guid.Empty.ToString() : Request.QueryString["InstanceId"]);
+                Guid instanceId;
+                Guid.TryParse(Request.QueryString["InstanceId"], out instanceId);
                 IWorkflowService service = ServiceContainer.GetService<IWorkflowService>();
                 WorkflowInstance instance = service.GetWorkflowInstance(instanceId);
                 if (instance != null)
