@@ -77,13 +77,7 @@ namespace Spring.Data.NHibernate.Generic
 
         public object SaveOrUpdateCopy(object entity)
         {
-            return Execute(session =>
-            {
-                object copy = session.Merge(entity);
-                // The caller's object gets the id, a new one included, as the pages read it after saving.
-                SessionFactory.GetClassMetadata(NHibernateUtil.GetClass(copy)).SetIdentifier(entity, session.GetIdentifier(copy));
-                return copy;
-            });
+            return Execute(session => session.Merge(entity));
         }
 
         public void PrepareQuery(IQuery query)

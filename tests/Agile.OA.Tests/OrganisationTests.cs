@@ -50,6 +50,11 @@ namespace Agile.OA.Tests
             Department child = NewDepartment(Services.Unique("d"), parent.Id);
             Assert.Equal(2, child.Level);
 
+            Department twice = new Department { Id = "", Name = Services.Unique("d"), Parent = root };
+            departments.SaveDepartment(twice);
+            departments.SaveDepartment(twice);
+            Assert.Single(departments.GetDepartment().Children, d => d.Name == twice.Name);
+
             Department other = NewDepartment(Services.Unique("d"), "Agile.OA");
             child.Parent = other;
             child.Description = "moved";

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Spring.Data.NHibernate;
 using Spring.Data.NHibernate.Generic;
 using Spring.Data.NHibernate.Generic.Support;
@@ -48,7 +49,7 @@ namespace Agile.Framework.Data
                     using (IDbCommand command = session.Connection.CreateCommand())
                     {
                         command.CommandType = commandType;
-                        command.CommandText = sql.Replace(":", driver.NamedPrefix);
+                        command.CommandText = Regex.Replace(sql, "'[^']*'|:", match => match.Value == ":" ? driver.NamedPrefix : match.Value);
                         if (parameters != null)
                         {
                             foreach (KeyValuePair<string, object> parameter in parameters)
@@ -300,7 +301,7 @@ namespace Agile.Framework.Data
         /// </param>
         public void SaveEntity(E entity)
         {
-            this.HibernateTemplate.SaveOrUpdateCopy(entity);
+            entity.Id = ((E)this.HibernateTemplate.SaveOrUpdateCopy(entity)).Id;
         }
         #endregion
     }
