@@ -1,11 +1,13 @@
 using Agile.Framework.Data;
 using Agile.Framework.Entity;
+using Spring.Context;
+using Spring.Context.Support;
 
 namespace Agile.Framework.Service
 {
     public static class ServiceContainer
     {
-        private static readonly global::Spring.Context.IApplicationContext context = global::Spring.Context.Support.ContextRegistry.GetContext();
+        private static readonly IApplicationContext context = ContextRegistry.GetContext();
 
         public static object GetService(string key)
         {
@@ -22,7 +24,7 @@ namespace Agile.Framework.Service
             return (T)context.GetObject(key);
         }
 
-        public static global::Spring.Context.IApplicationContext Context
+        public static IApplicationContext Context
         {
             get { return ServiceContainer.context; }
         }

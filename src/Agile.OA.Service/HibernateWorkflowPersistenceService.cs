@@ -66,8 +66,7 @@ namespace Agile.OA.Service
 
         protected override bool UnloadOnIdle(Activity activity)
         {
-            bool nowUnloadOnIdle = this.unloadOnIdle;
-            return nowUnloadOnIdle;
+            return this.unloadOnIdle;
         }
 
         protected override void UnlockWorkflowInstanceState(Activity rootActivity)

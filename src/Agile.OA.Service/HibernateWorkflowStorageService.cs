@@ -51,13 +51,13 @@ namespace Agile.OA.Service
 
         private IList<string> Convert(IList<WorkflowPermission> permissions,string type)
         {
-            List<string> id = new List<string> { "" };
-            IEnumerable<string> ids = permissions.Where(p => p.Type == type).Select(p => p.Id);
-            foreach (string _id in ids)
+            List<string> ids = new List<string> { "" };
+            IEnumerable<string> typeIds = permissions.Where(p => p.Type == type).Select(p => p.Id);
+            foreach (string id in typeIds)
             {
-                id.Add(_id);
+                ids.Add(id);
             }
-            return id;
+            return ids;
         }
 
         public User GetUser(string id)

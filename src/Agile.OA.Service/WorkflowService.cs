@@ -98,9 +98,8 @@ namespace Agile.OA.Service
                             waitingTask.Status = "Finished";
                             if (controls != null)
                             {
-                                foreach (var item in waitingTask.Controls)
+                                foreach (WorkflowControl control in waitingTask.Controls)
                                 {
-                                    WorkflowControl control = item;
                                     if (controls.ContainsKey(control.Name))
                                     {
                                         control.Text = controls[control.Name];
@@ -120,9 +119,8 @@ namespace Agile.OA.Service
                             }
                             if (controls != null)
                             {
-                                foreach (var item in waitingTask.Controls)
+                                foreach (WorkflowControl control in waitingTask.Controls)
                                 {
-                                    WorkflowControl control = item;
                                     if (controls.ContainsKey(control.Name))
                                     {
                                         control.Text = controls[control.Name];
@@ -178,10 +176,8 @@ namespace Agile.OA.Service
                             nextTask.Instance = instance;
 
                             nextTask.Controls = new List<WorkflowControl>();
-                            foreach (var item in waitingTask.Controls)
+                            foreach (WorkflowControl currentControl in waitingTask.Controls)
                             {
-                                WorkflowControl currentControl = item;
-
                                 var control = new WorkflowControl();
                                 control.Name = currentControl.Name;
                                 control.Description = currentControl.Description;
@@ -189,13 +185,13 @@ namespace Agile.OA.Service
                                 control.Text = currentControl.Text;
 
                                 control.Attribute = "Read";
-                                WorkflowControls controls1 = nextTaskActivity.Controls;
-                                if (controls1 != null)
+                                WorkflowControls activityControls = nextTaskActivity.Controls;
+                                if (activityControls != null)
                                 {
-                                    var control1 = controls1.Where(c => c.Name == currentControl.Name).SingleOrDefault();
-                                    if (control1 != null)
+                                    var activityControl = activityControls.Where(c => c.Name == currentControl.Name).SingleOrDefault();
+                                    if (activityControl != null)
                                     {
-                                        control.Attribute = control1.Attribute;
+                                        control.Attribute = activityControl.Attribute;
                                     }
                                 }
 
@@ -461,8 +457,8 @@ namespace Agile.OA.Service
 
             StateMachineWorkflowInstance workflowInstance = new StateMachineWorkflowInstance(runtime, instanceId);
             StateMachineWorkflowActivity workflowActivity = workflowInstance.StateMachineWorkflow;
-            IWorkflowStorageService persistenceService = runtime.GetService<IWorkflowStorageService>();
-            WorkflowInstance instance = persistenceService.GetWorkflowInstance(instanceId.ToString());
+            IWorkflowStorageService storageService = runtime.GetService<IWorkflowStorageService>();
+            WorkflowInstance instance = storageService.GetWorkflowInstance(instanceId.ToString());
             if (instance != null)
             {
                 task = (instance.Tasks as List<WorkflowTask>).Find(workflowTask => workflowTask.Name == workflowActivity.CurrentStateName && workflowTask.Status == "Waiting");
@@ -552,10 +548,10 @@ namespace Agile.OA.Service
                 }
 
                 //删除工作流程布局
-                string fileName1 = Path.Combine(DefinitionDirectory, Path.GetFileName(string.Format("{0}.layout", item)));
-                if (File.Exists(fileName1))
+                string layoutFileName = Path.Combine(DefinitionDirectory, Path.GetFileName(string.Format("{0}.layout", item)));
+                if (File.Exists(layoutFileName))
                 {
-                    File.Delete(fileName1);
+                    File.Delete(layoutFileName);
                 }
             }
         }
@@ -598,9 +594,8 @@ namespace Agile.OA.Service
                         {
                             if (controls != null)
                             {
-                                foreach (var item in waitingTask.Controls)
+                                foreach (WorkflowControl control in waitingTask.Controls)
                                 {
-                                    WorkflowControl control = item;
                                     if (controls.ContainsKey(control.Name))
                                     {
                                         control.Text = controls[control.Name];
@@ -618,9 +613,8 @@ namespace Agile.OA.Service
                             }
                             if (controls != null)
                             {
-                                foreach (var item in waitingTask.Controls)
+                                foreach (WorkflowControl control in waitingTask.Controls)
                                 {
-                                    WorkflowControl control = item;
                                     if (controls.ContainsKey(control.Name))
                                     {
                                         control.Text = controls[control.Name];
@@ -786,17 +780,15 @@ namespace Agile.OA.Service
                         task.Instance = instance;
 
                         IList<WorkflowControl> controls = GetWorkflowControls(instance.Template);
-                        foreach (var item in controls)
+                        foreach (WorkflowControl control in controls)
                         {
-                            WorkflowControl control = item;
-
-                            WorkflowControls controls1 = taskActivity.Controls;
-                            if (controls1 != null)
+                            WorkflowControls activityControls = taskActivity.Controls;
+                            if (activityControls != null)
                             {
-                                var control1 = controls1.Where(c => c.Name == control.Name).SingleOrDefault();
-                                if (control1 != null)
+                                var activityControl = activityControls.Where(c => c.Name == control.Name).SingleOrDefault();
+                                if (activityControl != null)
                                 {
-                                    control.Attribute = control1.Attribute;
+                                    control.Attribute = activityControl.Attribute;
                                 }
                             }
 

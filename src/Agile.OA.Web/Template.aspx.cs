@@ -54,27 +54,27 @@ namespace Agile.OA.Web
             IList<WorkflowControl> workflowControls = ServiceContainer.GetService<IWorkflowService>().GetWorkflowControls(instanceId);
             foreach (WorkflowControl workflowControl in workflowControls)
             {
-                var oa = FindControl(workflowControl.Name) as System.Web.UI.WebControls.WebControl;
-                if (oa != null)
+                var webControl = FindControl(workflowControl.Name) as System.Web.UI.WebControls.WebControl;
+                if (webControl != null)
                 {
                     switch (workflowControl.Type)
                     {
                         case "asp:calendar":
-                            var calendar = oa as System.Web.UI.WebControls.Calendar;
+                            var calendar = webControl as System.Web.UI.WebControls.Calendar;
                             if (calendar != null)
                             {
                                 controls.Add(calendar.ID, calendar.SelectedDate.ToString());
                             }
                             break;
                         case "asp:checkbox":
-                            var checkbox = oa as System.Web.UI.WebControls.CheckBox;
+                            var checkbox = webControl as System.Web.UI.WebControls.CheckBox;
                             if (checkbox != null)
                             {
                                 controls.Add(checkbox.ID, checkbox.Checked.ToString());
                             }
                             break;
                         case "asp:checkboxlist":
-                            var checkboxlist = oa as System.Web.UI.WebControls.CheckBoxList;
+                            var checkboxlist = webControl as System.Web.UI.WebControls.CheckBoxList;
                             if (checkboxlist != null)
                             {
                                 var sb = new System.Text.StringBuilder();
@@ -92,35 +92,35 @@ namespace Agile.OA.Web
                             }
                             break;
                         case "asp:dropdownlist":
-                            var dropdownlist = oa as System.Web.UI.WebControls.DropDownList;
+                            var dropdownlist = webControl as System.Web.UI.WebControls.DropDownList;
                             if (dropdownlist != null)
                             {
                                 controls.Add(dropdownlist.ID, dropdownlist.SelectedValue);
                             }
                             break;
                         case "asp:listbox":
-                            var listbox = oa as System.Web.UI.WebControls.ListBox;
+                            var listbox = webControl as System.Web.UI.WebControls.ListBox;
                             if (listbox != null)
                             {
                                 controls.Add(listbox.ID, listbox.SelectedValue);
                             }
                             break;
                         case "asp:radiobutton":
-                            var radiobutton = oa as System.Web.UI.WebControls.RadioButton;
+                            var radiobutton = webControl as System.Web.UI.WebControls.RadioButton;
                             if (radiobutton != null)
                             {
                                 controls.Add(radiobutton.ID, radiobutton.Checked.ToString());
                             }
                             break;
                         case "asp:radiobuttonlist":
-                            var radiobuttonlist = oa as System.Web.UI.WebControls.RadioButtonList;
+                            var radiobuttonlist = webControl as System.Web.UI.WebControls.RadioButtonList;
                             if (radiobuttonlist != null)
                             {
                                 controls.Add(radiobuttonlist.ID, radiobuttonlist.SelectedValue);
                             }
                             break;
                         case "asp:textbox":
-                            var textbox = oa as System.Web.UI.WebControls.TextBox;
+                            var textbox = webControl as System.Web.UI.WebControls.TextBox;
                             if (textbox != null)
                             {
                                 controls.Add(textbox.ID, textbox.Text);
@@ -139,13 +139,13 @@ namespace Agile.OA.Web
             IList<WorkflowControl> workflowControls = ServiceContainer.GetService<IWorkflowService>().GetWorkflowControls(instanceId);
             foreach (WorkflowControl workflowControl in workflowControls)
             {
-                var oa = FindControl(workflowControl.Name) as System.Web.UI.WebControls.WebControl;
-                if (oa != null)
+                var webControl = FindControl(workflowControl.Name) as System.Web.UI.WebControls.WebControl;
+                if (webControl != null)
                 {
                     switch (workflowControl.Type)
                     {
                         case "asp:calendar":
-                            var calendar = oa as System.Web.UI.WebControls.Calendar;
+                            var calendar = webControl as System.Web.UI.WebControls.Calendar;
                             if (calendar != null)
                             {
                                 calendar.SelectedDate = DateTime.Parse(workflowControl.Text);
@@ -164,7 +164,7 @@ namespace Agile.OA.Web
                             }
                             break;
                         case "asp:checkbox":
-                            var checkbox = oa as System.Web.UI.WebControls.CheckBox;
+                            var checkbox = webControl as System.Web.UI.WebControls.CheckBox;
                             if (checkbox != null)
                             {
                                 checkbox.Checked = bool.Parse(workflowControl.Text);
@@ -183,7 +183,7 @@ namespace Agile.OA.Web
                             }
                             break;
                         case "asp:checkboxlist":
-                            var checkboxlist = oa as System.Web.UI.WebControls.CheckBoxList;
+                            var checkboxlist = webControl as System.Web.UI.WebControls.CheckBoxList;
                             if (checkboxlist != null)
                             {
                                 var list = new List<string>();
@@ -211,7 +211,7 @@ namespace Agile.OA.Web
                             }
                             break;
                         case "asp:dropdownlist":
-                            var dropdownlist = oa as System.Web.UI.WebControls.DropDownList;
+                            var dropdownlist = webControl as System.Web.UI.WebControls.DropDownList;
                             if (dropdownlist != null)
                             {
                                 dropdownlist.SelectedValue = workflowControl.Text;
@@ -230,7 +230,7 @@ namespace Agile.OA.Web
                             }
                             break;
                         case "asp:listbox":
-                            var listbox = oa as System.Web.UI.WebControls.ListBox;
+                            var listbox = webControl as System.Web.UI.WebControls.ListBox;
                             if (listbox != null)
                             {
                                 listbox.SelectedValue = workflowControl.Text;
@@ -249,7 +249,7 @@ namespace Agile.OA.Web
                             }
                             break;
                         case "asp:radiobutton":
-                            var radiobutton = oa as System.Web.UI.WebControls.RadioButton;
+                            var radiobutton = webControl as System.Web.UI.WebControls.RadioButton;
                             if (radiobutton != null)
                             {
                                 radiobutton.Checked = bool.Parse(workflowControl.Text);
@@ -268,7 +268,7 @@ namespace Agile.OA.Web
                             }
                             break;
                         case "asp:radiobuttonlist":
-                            var radiobuttonlist = oa as System.Web.UI.WebControls.RadioButtonList;
+                            var radiobuttonlist = webControl as System.Web.UI.WebControls.RadioButtonList;
                             if (radiobuttonlist != null)
                             {
                                 radiobuttonlist.SelectedValue = workflowControl.Text;
@@ -287,7 +287,7 @@ namespace Agile.OA.Web
                             }
                             break;
                         case "asp:textbox":
-                            var textbox = oa as System.Web.UI.WebControls.TextBox;
+                            var textbox = webControl as System.Web.UI.WebControls.TextBox;
                             if (textbox != null)
                             {
                                 textbox.Text = workflowControl.Text;

@@ -9,7 +9,7 @@ namespace Agile.OA.Workflow
     {
         #region IManualService 成员
         IDictionary<String, EventHandler<ExternalDataEventArgs>> eventHandlers
-            = new Dictionary<String, EventHandler<System.Workflow.Activities.ExternalDataEventArgs>>();
+            = new Dictionary<String, EventHandler<ExternalDataEventArgs>>();
         public event EventHandler<ExternalDataEventArgs> Waiting1
         {
             add

@@ -24,7 +24,7 @@ namespace Agile.Framework.Web.UI.Controls
             set
             {
                 this.ViewState["Count"] = value;
-                this.ViewState["PageCount"] = (int)Math.Ceiling((double)((double)this.Count / ((double)this.PageSize)));
+                this.ViewState["PageCount"] = (int)Math.Ceiling((double)this.Count / this.PageSize);
             }
         }
 
@@ -158,7 +158,7 @@ namespace Agile.Framework.Web.UI.Controls
             set
             {
                 this.ViewState["PageSize"] = value;
-                this.ViewState["PageCount"] = (int)Math.Ceiling((double)((double)this.Count / ((double)this.PageSize)));
+                this.ViewState["PageCount"] = (int)Math.Ceiling((double)this.Count / this.PageSize);
             }
         }
 
@@ -188,8 +188,7 @@ namespace Agile.Framework.Web.UI.Controls
                 {
                     return this.ViewState["Text"].ToString().Replace("{CurrentPageIndex}", this.CurrentPageIndex.ToString()).Replace("{PageCount}", this.PageCount.ToString()).Replace("{PageSize}", this.PageSize.ToString()).Replace("{Count}", this.Count.ToString());
                 }
-                string viewState = "【第 {CurrentPageIndex} 页，共 {PageCount} 页，每页 {PageSize} 条记录，共 {Count} 条记录】";
-                return viewState.Replace("{CurrentPageIndex}", this.CurrentPageIndex.ToString()).Replace("{PageCount}", this.PageCount.ToString()).Replace("{PageSize}", this.PageSize.ToString()).Replace("{Count}", this.Count.ToString());
+                return "【第 {CurrentPageIndex} 页，共 {PageCount} 页，每页 {PageSize} 条记录，共 {Count} 条记录】".Replace("{CurrentPageIndex}", this.CurrentPageIndex.ToString()).Replace("{PageCount}", this.PageCount.ToString()).Replace("{PageSize}", this.PageSize.ToString()).Replace("{Count}", this.Count.ToString());
             }
             set
             {
